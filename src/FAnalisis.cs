@@ -1557,7 +1557,13 @@ namespace AnalisisTiro.AddOn
         private void OpAyudaAnalisis_Click(object sender, EventArgs e)
         {
             System.Diagnostics.Process p = new System.Diagnostics.Process();
-            p.StartInfo.FileName = Path.GetDirectoryName(Application.ExecutablePath) + "\\Ayuda\\" + m_strIdioma + "\\AnalisisTiro.AddOn.pdf";
+            p.StartInfo.FileName = Path.Combine(Path.Combine(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Ayuda"), m_strIdioma), "AnalisisTiro.AddOn.pdf");
+            // Mono's shell execute hands no document to a viewer: there xdg-open opens it.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                p.StartInfo.Arguments = "\"" + p.StartInfo.FileName + "\"";
+                p.StartInfo.FileName = "xdg-open";
+            }
             p.Start();
         }
         #endregion
