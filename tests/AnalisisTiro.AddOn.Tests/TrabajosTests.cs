@@ -82,13 +82,17 @@ namespace AnalisisTiro.AddOn.Tests
             return n;
         }
 
-        /// <summary>Starts a session and pumps until it has ended by itself.</summary>
-        private static ArchivoAnalisis Sesion(Ventana v, int disparos)
+        /// <summary>Starts a session and pumps until it has ended by itself, calling cadaVuelta at each turn.</summary>
+        private static ArchivoAnalisis Sesion(Ventana v, int disparos, Action cadaVuelta = null)
         {
             v.Campo<NumericUpDown>("UdNDisparos").Value = disparos;
             v.Pulsar("BDisparar");
             Assert.False(v.Campo<ToolStripButton>("BDisparar").Enabled);
-            Assert.True(Ventana.Esperar(() => v.Campo<ToolStripButton>("BDisparar").Enabled));
+            Assert.True(Ventana.Esperar(() =>
+            {
+                cadaVuelta?.Invoke();
+                return v.Campo<ToolStripButton>("BDisparar").Enabled;
+            }));
             return v.Campo<ArchivoAnalisis>("m_Archivo");
         }
 
@@ -229,14 +233,11 @@ namespace AnalisisTiro.AddOn.Tests
             {
                 Panel semaforo = v.Campo<Panel>("PSemaforo");
                 List<Color> colores = new List<Color> { semaforo.BackColor };
-                v.Campo<NumericUpDown>("UdNDisparos").Value = 2;
-                v.Pulsar("BDisparar");
-                Assert.True(Ventana.Esperar(() =>
+                Sesion(v, 2, () =>
                 {
                     if (semaforo.BackColor != colores.Last())
                         colores.Add(semaforo.BackColor);
-                    return v.Campo<ToolStripButton>("BDisparar").Enabled;
-                }));
+                });
                 Assert.Equal(new[] { SystemColors.Control, Color.Lime, Color.Red, Color.Lime, Color.Red, SystemColors.Control }, colores);
                 // The worker plays terminado and stops at the end marker.
                 Assert.True(Ventana.Esperar(() => !v.Campo<BackgroundWorker>("BGWSonido").IsBusy));
