@@ -933,6 +933,7 @@ namespace AnalisisTiro.AddOn
                     }
                     else
                     {
+                        m_nPosicionActual--;
                         Temporizador.Enabled = false;
                         BPlay.Enabled = true;
                         BParar.Enabled = false;

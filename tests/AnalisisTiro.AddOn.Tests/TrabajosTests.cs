@@ -316,6 +316,9 @@ namespace AnalisisTiro.AddOn.Tests
                     Assert.Equal(Color.Black.ToArgb(), pintado.GetPixel(agujero.X + 4, agujero.Y + 4).ToArgb());
                 }
                 Assert.True(Ventana.Esperar(() => v.Campo<Button>("BPlay").Enabled));
+                // Once the replay has ended, a repaint still shows the hole mark.
+                using (Bitmap pintado = Ventana.Pintado(camara))
+                    Assert.Equal(Color.Black.ToArgb(), pintado.GetPixel(agujero.X + 4, agujero.Y + 4).ToArgb());
 
                 // The position bar takes the dot back along the trace, and the trail box draws the path to it.
                 v.Campo<HScrollBar>("HSPosicion").Value = 1;
