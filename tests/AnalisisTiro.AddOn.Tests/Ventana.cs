@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -75,6 +76,10 @@ namespace AnalisisTiro.AddOn.Tests
         internal List<string> Responder(Action accion, string dialogo = null, string archivo = null)
         {
             List<string> mensajes = new List<string>();
+            FileDialog archivos = dialogo == null ? null : Campo<FileDialog>(dialogo);
+            // Mono's dialog opens in the folder it last showed, which an earlier run may have left deleted.
+            if (archivos != null)
+                archivos.InitialDirectory = Path.GetDirectoryName(archivo);
             System.Windows.Forms.Timer reloj = new System.Windows.Forms.Timer();
             reloj.Interval = 50;
             reloj.Tick += (s, e) =>
@@ -84,7 +89,6 @@ namespace AnalisisTiro.AddOn.Tests
                     mensajes.Add((string)Leer(abierta, "msgbox_text"));
                     abierta.DialogResult = DialogResult.No;
                 }
-                FileDialog archivos = dialogo == null ? null : Campo<FileDialog>(dialogo);
                 if (archivos != null && ((Form)Leer(archivos, "form")).Visible)
                 {
                     ((Control)Leer(archivos, "fileNameComboBox")).Text = archivo;
