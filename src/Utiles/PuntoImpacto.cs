@@ -99,7 +99,7 @@ namespace AnalisisTiro.AddOn.Utiles
         // X of -1 means no centre was set through the setter; once one is set, it replaces the
         // computed centre.
         if (m_pPrueba.X == -1)
-          return new PointF((m_nX0 + m_nX1) / 2f, m_nY + (m_nLinea + 1) / 2f);
+          return new PointF((m_nX0 + m_nX1) / 2f, m_nY + m_nLinea / 2f);
         else
           return m_pPrueba;
       }
@@ -206,6 +206,7 @@ namespace AnalisisTiro.AddOn.Utiles
     {
       // The line count is kept, so the box keeps its height.
       m_nY += dy;
+      m_nY1 += dy;
       m_nX0 += dx;
       m_nX1 += dx;
     }
@@ -220,9 +221,9 @@ namespace AnalisisTiro.AddOn.Utiles
     /// <param name="b">Color azul</param>
     public void NuevoPunto(int x, int y, int r, int g, int b)
     {
-      // A point left of the midpoint can only widen x0, and one right of it only x1. A point
-      // exactly on the midpoint is neither counted nor added to the colours, but it can still add
-      // lines.
+      // A point left of the midpoint can only widen x0, and one right of it only x1. A point on the
+      // midpoint is counted as well, unless it is the one point that the impact holds so far: the
+      // constructor has already counted it.
       int i = (m_nX1 + m_nX0) / 2;
       if (x < i)
       {
@@ -235,7 +236,7 @@ namespace AnalisisTiro.AddOn.Utiles
         m_nR += r;
         m_nG += g;
       }
-      else if (x > i)
+      else if ((x > i) || (y != m_nY) || (m_nPuntos > 1))
       {
         if (m_nX1 < x)
           m_nX1 = x;

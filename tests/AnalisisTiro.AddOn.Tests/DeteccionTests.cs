@@ -41,17 +41,24 @@ namespace AnalisisTiro.AddOn.Tests
         public void PuntoImpacto_CreceConCadaPuntoYMideSuCaja()
         {
             PuntoImpacto p = new PuntoImpacto(10, 20, 90, 30, 60);
+            // The fill hands the seed over again first: it stays one point.
+            p.NuevoPunto(10, 20, 90, 30, 60);
             p.NuevoPunto(14, 20, 90, 30, 60);
             p.NuevoPunto(8, 24, 90, 30, 60);
-            // On the middle column: it adds no point, only its line.
+            // On the middle column: a point like any other.
             p.NuevoPunto(11, 26, 90, 30, 60);
 
             Assert.Equal(new Rectangle(8, 20, 7, 7), p.rect);
-            Assert.Equal(new PointF(11f, 23.5f), p.Centro);
+            Assert.Equal(new PointF(11f, 23f), p.Centro);
             Assert.Equal((uint)((11 << 16) + 23), p.UCentro);
-            Assert.Equal(3, p.Cuenta);
-            Assert.Equal(3f / 49f, p.RelCuenta, 4);
-            Assert.Equal(270 / 49, p.BMedio);
+            Assert.Equal(4, p.Cuenta);
+            Assert.Equal(4f / 49f, p.RelCuenta, 4);
+            Assert.Equal(360 / 49, p.BMedio);
+
+            // Moved, the box keeps its lines, and a point inside it adds none.
+            p.Mover(0, 10);
+            p.NuevoPunto(9, 31, 90, 30, 60);
+            Assert.Equal(new Rectangle(8, 30, 7, 7), p.rect);
         }
     }
 }
