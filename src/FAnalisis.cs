@@ -1422,6 +1422,7 @@ namespace AnalisisTiro.AddOn
                 {
                     f = new FileStream(OFile.FileName, FileMode.Open);
                     BinaryFormatter b = new BinaryFormatter();
+                    b.Binder = new Utiles.EnlaceArchivoAnalisis();
                     m_Archivo = (Utiles.ArchivoAnalisis)b.Deserialize(f);
                     f.Close();
                     f = null;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 
 namespace AnalisisTiro.AddOn.Utiles
@@ -42,5 +43,22 @@ namespace AnalisisTiro.AddOn.Utiles
     public uint Disparo { get; set; }
     public string Comentario { get; set; }
     public List<uint> Laser { get; set; }
+  }
+
+  /// <summary>
+  /// Lets a BinaryFormatter build only the types that an analysis file holds, so that opening a
+  /// file can't create objects of any other type.
+  /// </summary>
+  public sealed class EnlaceArchivoAnalisis : SerializationBinder
+  {
+    public override Type BindToType(string assemblyName, string typeName)
+    {
+      foreach (Type tipo in new Type[] { typeof(ArchivoAnalisis), typeof(Tirada), typeof(Tirada[]), typeof(List<Tirada>), typeof(List<uint>) })
+      {
+        if (tipo.FullName == typeName)
+          return tipo;
+      }
+      throw new SerializationException(typeName);
+    }
   }
 }
