@@ -308,7 +308,7 @@ namespace AnalisisTiro.AddOn
                 verdes[i] = (4+i)*m_szBitmap.Width;
             }
             int centro = 6 + 6 * m_szBitmap.Width;
-            for(int y=nSep;y<m_szBitmap.Height-nSep;y++)
+            for(int y=nSep;y<m_szBitmap.Height-Math.Max(nSep,12);y++)
             {
                 for(int x=nSep;x<m_szBitmap.Width-Math.Max(nSep,12);x++)
                 {
@@ -1071,6 +1071,7 @@ namespace AnalisisTiro.AddOn
             {
                 Graphics gr = Graphics.FromImage(Camara.Image);
                 gr.DrawImage(frame, 0, 0);
+                gr.Dispose();
                 iBmPly = frame.LockBits(new Rectangle(0, 0, m_szBitmap.Width, m_szBitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
                 Marshal.Copy(iBmPly.Scan0, m_iFondo, 0, m_szBitmap.Width * m_szBitmap.Height);
 
@@ -1116,6 +1117,7 @@ namespace AnalisisTiro.AddOn
         {
             if (m_bProcesando)
             {
+                frame.Dispose();
                 return;
             }
             m_bProcesando = true;
@@ -1130,6 +1132,7 @@ namespace AnalisisTiro.AddOn
                 m_bmpOldFondo = m_bmp;
                 Graphics gr = Graphics.FromImage(Camara.Image);
                 gr.DrawImage(m_bmpOldFondo, 0, 0);
+                gr.Dispose();
                 Camara.Invalidate();
                 m_nFrame++;
                 m_bProcesando = false;
@@ -1189,7 +1192,9 @@ namespace AnalisisTiro.AddOn
                         m_bmpFondo = null;
                         gr = Graphics.FromImage(Camara.Image);
                         gr.DrawImage(m_bmpOldFondo, 0, 0);
+                        gr.Dispose();
                         Camara.Invalidate();
+                        bmpFondoLaser.Dispose();
                         return;
                     }
                     m_Archivo.Tiradas.Add(new Utiles.Tirada());
@@ -1197,7 +1202,9 @@ namespace AnalisisTiro.AddOn
                     m_bmpFondo = null;
                     gr = Graphics.FromImage(Camara.Image);
                     gr.DrawImage(m_bmpOldFondo, 0, 0);
+                    gr.Dispose();
                     Camara.Invalidate();
+                    bmpFondoLaser.Dispose();
                 }
                 else
                 {
@@ -1217,6 +1224,7 @@ namespace AnalisisTiro.AddOn
                             }
                             Camara.Invalidate();
                         }
+                        bmpFondoLaser.Dispose();
                     }
                     else
                     {
@@ -1224,8 +1232,10 @@ namespace AnalisisTiro.AddOn
                         {
                             gr = Graphics.FromImage(Camara.Image);
                             gr.DrawImage(m_bmpOldFondo, 0, 0);
+                            gr.Dispose();
                             Camara.Invalidate();
                         }
+                        m_bmpOldFondo.Dispose();
                         m_bmpOldFondo = bmpFondoLaser;
                     }
                     m_bmpFondo.Dispose();

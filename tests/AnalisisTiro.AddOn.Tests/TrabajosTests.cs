@@ -202,7 +202,24 @@ namespace AnalisisTiro.AddOn.Tests
             using (Ventana v = new Ventana(typeof(Host.CamaraCarpeta)))
             {
                 v.Campo<ToolStripComboBox>("CBCamara").SelectedIndex = 1;
-                AssertDosAgujeros(Sesion(v, 2));
+                // With a laser size below 12, the scan of a frame without the laser still ends.
+                Mover(v, "TBLaser", 10);
+                Host.CamaraCarpeta camara = (Host.CamaraCarpeta)v.Campo<ToolStripComboBox>("CBCamara").SelectedItem;
+                List<Bitmap> cuadros = null;
+                AssertDosAgujeros(Sesion(v, 2, () =>
+                {
+                    if (cuadros == null && v.Campo<int>("m_nFrame") > 1)
+                    {
+                        cuadros = new List<Bitmap>();
+                        camara.OnNewImage += c => { lock (cuadros) cuadros.Add(c); };
+                    }
+                }));
+                // Each frame that the camera hands over is disposed of; one may still be on its way as the camera stops.
+                lock (cuadros)
+                {
+                    Assert.True(cuadros.Count > 30);
+                    Assert.InRange(cuadros.Count(c => { try { return c.Width > 0; } catch (ArgumentException) { return false; } }), 0, 1);
+                }
             }
         }
 
