@@ -1287,9 +1287,9 @@ namespace AnalisisTiro.AddOn
         private void PintaRastro(int tiro, Graphics gr)
         {
             Point pFin = Point.Empty;
-            int nLimite = (m_nPosicionActual < 0) ? m_Archivo.Tiradas[tiro].Laser.Count : m_nPosicionActual +1;
             if ((m_Archivo != null) && (m_Archivo.Tiradas.Count > tiro) && (m_Archivo.Tiradas[tiro].Laser.Count > 0))
             {
+                int nLimite = (m_nPosicionActual < 0) ? m_Archivo.Tiradas[tiro].Laser.Count : m_nPosicionActual +1;
                 if (CBRastro.Checked)
                 {
                     Pen p = new Pen(Color.FromArgb(128, Color.Red), 3);
