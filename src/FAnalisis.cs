@@ -1057,6 +1057,18 @@ namespace AnalisisTiro.AddOn
         [System.Reflection.Obfuscation(Feature = "renaming")]
         public void OnImageLeidaBmp(Bitmap frame)
         {
+            // The camera's thread hands the frame to the window's thread, which also paints it; a closed window takes none.
+            if (InvokeRequired)
+            {
+                try
+                {
+                    Invoke(new Action<Bitmap>(OnImageLeidaBmp), frame);
+                }
+                catch (InvalidOperationException)
+                {
+                }
+                return;
+            }
             
             #region Tratamos el frame como laser
 
@@ -1115,6 +1127,18 @@ namespace AnalisisTiro.AddOn
         [System.Reflection.Obfuscation(Feature = "renaming")]
         public void OnImageCapturedBmp(Bitmap frame)
         {
+            // The camera's thread hands the frame to the window's thread, which also paints it; a closed window takes none.
+            if (InvokeRequired)
+            {
+                try
+                {
+                    Invoke(new Action<Bitmap>(OnImageCapturedBmp), frame);
+                }
+                catch (InvalidOperationException)
+                {
+                }
+                return;
+            }
             if (m_bProcesando)
             {
                 frame.Dispose();

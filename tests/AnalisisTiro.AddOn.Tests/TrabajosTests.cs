@@ -187,7 +187,17 @@ namespace AnalisisTiro.AddOn.Tests
                 Assert.True(v.Campo<ToolStripButton>("BDisparar").Enabled);
                 Assert.False(v.Campo<Timer>("Temporizador").Enabled);
 
-                AssertDosAgujeros(Sesion(v, 2));
+                // The frames are handled on the window's thread, which paints them: none while it is busy.
+                int visto = 0;
+                AssertDosAgujeros(Sesion(v, 2, () =>
+                {
+                    if (visto == 0 && v.Campo<int>("m_nFrame") > 3)
+                    {
+                        visto = v.Campo<int>("m_nFrame");
+                        System.Threading.Thread.Sleep(400);
+                        Assert.Equal(visto, v.Campo<int>("m_nFrame"));
+                    }
+                }));
                 IList tiros = v.Campo<IList>("m_lTiros");
                 Assert.Equal(2, tiros.Count);
                 Assert.All(tiros.Cast<object>(), t => Assert.Equal(Color.Red, Ventana.Leer(t, "color")));
