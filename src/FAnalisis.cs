@@ -1048,6 +1048,23 @@ namespace AnalisisTiro.AddOn
         }
 
 
+        /// <summary>
+        /// On the camera's thread, hands the frame to tratar on the window's thread, which also paints
+        /// it, and returns true; a closed window takes none. On the window's thread, returns false.
+        /// </summary>
+        private bool EnviarAlHiloDeLaVentana(Action<Bitmap> tratar, Bitmap frame)
+        {
+            if (!InvokeRequired)
+                return false;
+            try
+            {
+                Invoke(tratar, frame);
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            return true;
+        }
         [System.Reflection.Obfuscation(Feature = "renaming")]
         public void OnImageLeida(IFrameSource frameSource, Frame frame, double fps)
         {
@@ -1057,18 +1074,8 @@ namespace AnalisisTiro.AddOn
         [System.Reflection.Obfuscation(Feature = "renaming")]
         public void OnImageLeidaBmp(Bitmap frame)
         {
-            // The camera's thread hands the frame to the window's thread, which also paints it; a closed window takes none.
-            if (InvokeRequired)
-            {
-                try
-                {
-                    Invoke(new Action<Bitmap>(OnImageLeidaBmp), frame);
-                }
-                catch (InvalidOperationException)
-                {
-                }
+            if (EnviarAlHiloDeLaVentana(OnImageLeidaBmp, frame))
                 return;
-            }
             
             #region Tratamos el frame como laser
 
@@ -1127,18 +1134,8 @@ namespace AnalisisTiro.AddOn
         [System.Reflection.Obfuscation(Feature = "renaming")]
         public void OnImageCapturedBmp(Bitmap frame)
         {
-            // The camera's thread hands the frame to the window's thread, which also paints it; a closed window takes none.
-            if (InvokeRequired)
-            {
-                try
-                {
-                    Invoke(new Action<Bitmap>(OnImageCapturedBmp), frame);
-                }
-                catch (InvalidOperationException)
-                {
-                }
+            if (EnviarAlHiloDeLaVentana(OnImageCapturedBmp, frame))
                 return;
-            }
             if (m_bProcesando)
             {
                 frame.Dispose();
