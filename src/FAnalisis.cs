@@ -1050,7 +1050,8 @@ namespace AnalisisTiro.AddOn
 
         /// <summary>
         /// On the camera's thread, hands the frame to tratar on the window's thread, which also paints
-        /// it, and returns true; a closed window takes none. On the window's thread, returns false.
+        /// it, and returns true; a closed window takes none, and the frame is disposed of. On the window's
+        /// thread, returns false.
         /// </summary>
         private bool EnviarAlHiloDeLaVentana(Action<Bitmap> tratar, Bitmap frame)
         {
@@ -1062,6 +1063,7 @@ namespace AnalisisTiro.AddOn
             }
             catch (InvalidOperationException)
             {
+                frame.Dispose();
             }
             return true;
         }

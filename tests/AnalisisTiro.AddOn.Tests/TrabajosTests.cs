@@ -225,10 +225,22 @@ namespace AnalisisTiro.AddOn.Tests
                     }
                 }));
                 // Each frame that the camera hands over is disposed of; one may still be on its way as the camera stops.
+                Func<Bitmap, bool> vivo = c => { try { return c.Width > 0; } catch (ArgumentException) { return false; } };
                 lock (cuadros)
                 {
                     Assert.True(cuadros.Count > 30);
-                    Assert.InRange(cuadros.Count(c => { try { return c.Width > 0; } catch (ArgumentException) { return false; } }), 0, 1);
+                    Assert.InRange(cuadros.Count(vivo), 0, 1);
+                }
+
+                // So is each frame that comes after the window has closed.
+                v.Pulsar("BEncuadre");
+                List<Bitmap> tardios = new List<Bitmap>();
+                camara.OnNewImage += c => { lock (tardios) tardios.Add(c); };
+                v.Form.Close();
+                Assert.True(Ventana.Esperar(() => { lock (tardios) return tardios.Count > 5; }));
+                lock (tardios)
+                {
+                    Assert.InRange(tardios.Count(vivo), 0, 1);
                 }
             }
         }
