@@ -391,7 +391,7 @@ namespace AnalisisTiro.AddOn
             }
             return false;
         }
-        private int FillPixelT(int x, int y, Utiles.PuntoImpacto p)
+        private int FillPixelTiro(int x, int y, Utiles.PuntoImpacto p)
         {
             int inicio = (x + y * m_szBitmap.Width);
             Stack<int> nstack = new Stack<int>();
@@ -512,7 +512,7 @@ namespace AnalisisTiro.AddOn
             return 0; 
             #endregion
         }
-        private void ProcesaImagenT2()
+        private void ProcesaImagenTiro()
         {
             if (m_pImpacto != null)
                 m_pImpacto.Valoracion = false;
@@ -610,7 +610,7 @@ namespace AnalisisTiro.AddOn
                 inicia = yinicia + m_szBitmap.Width;
             }
             m_pImpacto = new Utiles.PuntoImpacto(p.X, p.Y, mr, mg, mb);
-            int nValido = FillPixelT(p.X, p.Y, m_pImpacto);
+            int nValido = FillPixelTiro(p.X, p.Y, m_pImpacto);
             if ((m_pImpacto.BMedio < m_nUmbral + 5) || (m_pImpacto.TamRel(m_nTamMedio) <= 0.18f) || (nValido > 100) || 
                 (CompruebaLaser(m_pImpacto.rect)))
                 m_pImpacto.Valoracion = false;
@@ -1182,7 +1182,7 @@ namespace AnalisisTiro.AddOn
                 else if (m_Archivo.Tiradas[m_nDisparoActual].Laser.Count>0)
                     m_Archivo.Tiradas[m_nDisparoActual].Laser.Add(0);
 
-                ProcesaImagenT2();
+                ProcesaImagenTiro();
 
                 Marshal.Copy(m_iBmp, 0, iBmp.Scan0, m_szBitmap.Width * m_szBitmap.Height);
                 m_bmpFondo.UnlockBits(iBmPrt);
