@@ -192,7 +192,7 @@ namespace AnalisisTiro.AddOn
             nstack.Push(inicio);
             BitArray bPix = new BitArray(m_szBitmap.Width * m_szBitmap.Height);
             int nCuenta2 = 0;
-            int ancho = 2 * m_szBitmap.Width;
+            int dosFilas = 2 * m_szBitmap.Width;
             int nUmb = 5*m_nUmbralLaser;
             while (nstack.Count > 0)
             {
@@ -202,19 +202,19 @@ namespace AnalisisTiro.AddOn
                 int vMedioMax = Math.Max((m_iFondo[pix] & 0x0000FF00) >> 8, m_iFondo[pix] & 0x000000FF);
                 if ((pxy.X>1)&&(pxy.Y>1))
                 {
-                    vMedioMax += Math.Max((m_iFondo[pix - ancho - 2] & 0x0000FF00) >> 8, m_iFondo[pix - ancho - 2] & 0x000000FF);
+                    vMedioMax += Math.Max((m_iFondo[pix - dosFilas - 2] & 0x0000FF00) >> 8, m_iFondo[pix - dosFilas - 2] & 0x000000FF);
                 }
                 if ((pxy.X > 1) && (pxy.Y < m_szBitmap.Height-2))
                 {
-                    vMedioMax += Math.Max((m_iFondo[pix + ancho-2] & 0x0000FF00) >> 8, m_iFondo[pix + ancho-2] & 0x000000FF);
+                    vMedioMax += Math.Max((m_iFondo[pix + dosFilas-2] & 0x0000FF00) >> 8, m_iFondo[pix + dosFilas-2] & 0x000000FF);
                 }
                 if ((pxy.X < m_szBitmap.Width-2) && (pxy.Y > 1))
                 {
-                    vMedioMax += Math.Max((m_iFondo[pix - ancho + 2] & 0x0000FF00) >> 8, m_iFondo[pix - ancho + 2] & 0x000000FF);
+                    vMedioMax += Math.Max((m_iFondo[pix - dosFilas + 2] & 0x0000FF00) >> 8, m_iFondo[pix - dosFilas + 2] & 0x000000FF);
                 }
                 if ((pxy.X < m_szBitmap.Width-2) && (pxy.Y < m_szBitmap.Height - 2))
                 {
-                    vMedioMax += Math.Max((m_iFondo[pix + ancho + 2] & 0x0000FF00) >> 8, m_iFondo[pix + ancho + 2] & 0x000000FF);
+                    vMedioMax += Math.Max((m_iFondo[pix + dosFilas + 2] & 0x0000FF00) >> 8, m_iFondo[pix + dosFilas + 2] & 0x000000FF);
                 }
                 if ((!bPix.Get(pix)) && (vMedioMax >= nUmb))
                 {
@@ -401,7 +401,7 @@ namespace AnalisisTiro.AddOn
             int pix = 0;
             BitArray bPix = new BitArray(m_szBitmap.Width * m_szBitmap.Height);
             int nCuenta2 = 0;
-            int ancho = 2 * m_szBitmap.Width;
+            int dosFilas = 2 * m_szBitmap.Width;
             int nUmb = 4*m_nUmbral;
             while (nstack.Count > 0)
             {
@@ -411,29 +411,29 @@ namespace AnalisisTiro.AddOn
                 int vMedioMax = 0;
                 if ((pxy.X > 1) && (pxy.Y > 1))
                 {
-                    int vMedio2 = (m_iBmp[pix - ancho - 2] & 0x00FF0000) >> 16;
-                    int vMedioMax2 = Math.Max((m_iBmp[pix - ancho - 2] & 0x0000FF00) >> 8, m_iBmp[pix - ancho - 2] & 0x000000FF);
+                    int vMedio2 = (m_iBmp[pix - dosFilas - 2] & 0x00FF0000) >> 16;
+                    int vMedioMax2 = Math.Max((m_iBmp[pix - dosFilas - 2] & 0x0000FF00) >> 8, m_iBmp[pix - dosFilas - 2] & 0x000000FF);
                     if (vMedio2 <= vMedioMax2)
                         vMedioMax += Math.Max(vMedio2, vMedioMax2);
                 }
                 if ((pxy.X > 1) && (pxy.Y < m_szBitmap.Height - 2))
                 {
-                    int vMedio2 = (m_iBmp[pix + ancho - 2] & 0x00FF0000) >> 16;
-                    int vMedioMax2 = Math.Max((m_iBmp[pix + ancho - 2] & 0x0000FF00) >> 8, m_iBmp[pix + ancho - 2] & 0x000000FF);
+                    int vMedio2 = (m_iBmp[pix + dosFilas - 2] & 0x00FF0000) >> 16;
+                    int vMedioMax2 = Math.Max((m_iBmp[pix + dosFilas - 2] & 0x0000FF00) >> 8, m_iBmp[pix + dosFilas - 2] & 0x000000FF);
                     if (vMedio2 <= vMedioMax2)
                         vMedioMax += Math.Max(vMedio2, vMedioMax2);
                 }
                 if ((pxy.X < m_szBitmap.Width - 2) && (pxy.Y > 1))
                 {
-                    int vMedio2 = (m_iBmp[pix - ancho + 2] & 0x00FF0000) >> 16;
-                    int vMedioMax2 = Math.Max((m_iBmp[pix - ancho + 2] & 0x0000FF00) >> 8, m_iBmp[pix - ancho + 2] & 0x000000FF);
+                    int vMedio2 = (m_iBmp[pix - dosFilas + 2] & 0x00FF0000) >> 16;
+                    int vMedioMax2 = Math.Max((m_iBmp[pix - dosFilas + 2] & 0x0000FF00) >> 8, m_iBmp[pix - dosFilas + 2] & 0x000000FF);
                     if (vMedio2 <= vMedioMax2)
                         vMedioMax += Math.Max(vMedio2, vMedioMax2);
                 }
                 if ((pxy.X < m_szBitmap.Width - 2) && (pxy.Y < m_szBitmap.Height - 2))
                 {
-                    int vMedio2 = (m_iBmp[pix + ancho + 2] & 0x00FF0000) >> 16;
-                    int vMedioMax2 = Math.Max((m_iBmp[pix + ancho + 2] & 0x0000FF00) >> 8, m_iBmp[pix + ancho + 2] & 0x000000FF);
+                    int vMedio2 = (m_iBmp[pix + dosFilas + 2] & 0x00FF0000) >> 16;
+                    int vMedioMax2 = Math.Max((m_iBmp[pix + dosFilas + 2] & 0x0000FF00) >> 8, m_iBmp[pix + dosFilas + 2] & 0x000000FF);
                     if (vMedio2 <= vMedioMax2)
                         vMedioMax += Math.Max(vMedio2, vMedioMax2);
                 }
@@ -522,8 +522,8 @@ namespace AnalisisTiro.AddOn
             int inicia = sepa + sepa * m_szBitmap.Width;
             int dif=0;
             Point p = new Point(0, 0);
-            int w4=(m_szBitmap.Width<<1);
-            int w6 = 3 * m_szBitmap.Width;
+            int dosFilas=(m_szBitmap.Width<<1);
+            int tresFilas = 3 * m_szBitmap.Width;
             int mr = 0;
             int mg = 0;
             int mb = 0;
@@ -570,14 +570,14 @@ namespace AnalisisTiro.AddOn
                             int ns2= ns - 1 + m_szBitmap.Width;
                             int ns3 = ns + 1 - m_szBitmap.Width;
                             int ns4 = ns + 1 + m_szBitmap.Width;
-                            int ns5 = ns - 2 - w4;
-                            int ns6 = ns - 2 + w4;
-                            int ns7 = ns + 2 - w4;
-                            int ns8 = ns + 2 + w4;
-                            int ns9 = ns - 3 - w6;
-                            int ns10 = ns - 3 + w6;
-                            int ns11 = ns + 3 - w6;
-                            int ns12 = ns + 3 + w6;
+                            int ns5 = ns - 2 - dosFilas;
+                            int ns6 = ns - 2 + dosFilas;
+                            int ns7 = ns + 2 - dosFilas;
+                            int ns8 = ns + 2 + dosFilas;
+                            int ns9 = ns - 3 - tresFilas;
+                            int ns10 = ns - 3 + tresFilas;
+                            int ns11 = ns + 3 - tresFilas;
+                            int ns12 = ns + 3 + tresFilas;
 
                             int nPuntuacion = 
                                 Math.Max(m_iBmp[ns] & 0x000000FF, Math.Max((m_iBmp[ns] & 0x0000FF00) >> 8, (m_iBmp[ns] & 0x00FF0000) >> 16)) +
