@@ -1087,18 +1087,18 @@ namespace AnalisisTiro.AddOn
                 return;
             }
             m_bProcesando = true;
-            BitmapData iBmPly = null;
+            BitmapData iBmpFrame = null;
             try
             {
                 Graphics gr = Graphics.FromImage(Camara.Image);
                 gr.DrawImage(frame, 0, 0);
                 gr.Dispose();
-                iBmPly = frame.LockBits(new Rectangle(0, 0, m_szBitmap.Width, m_szBitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
-                Marshal.Copy(iBmPly.Scan0, m_iFondo, 0, m_szBitmap.Width * m_szBitmap.Height);
+                iBmpFrame = frame.LockBits(new Rectangle(0, 0, m_szBitmap.Width, m_szBitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
+                Marshal.Copy(iBmpFrame.Scan0, m_iFondo, 0, m_szBitmap.Width * m_szBitmap.Height);
 
                 ProcesaImagenLaser();
-                frame.UnlockBits(iBmPly);
-                iBmPly = null;
+                frame.UnlockBits(iBmpFrame);
+                iBmpFrame = null;
                 if ((m_pImpactoLaser != null) && (m_pImpactoLaser.Valoracion))
                     this.m_pLaser = new Point((int)m_pImpactoLaser.Centro.X, (int)m_pImpactoLaser.Centro.Y);
                 else
@@ -1110,10 +1110,10 @@ namespace AnalisisTiro.AddOn
             {
                 try
                 {
-                    if ((frame != null) && (iBmPly != null))
+                    if ((frame != null) && (iBmpFrame != null))
                     {
-                        frame.UnlockBits(iBmPly);
-                        iBmPly = null;
+                        frame.UnlockBits(iBmpFrame);
+                        iBmpFrame = null;
                     }
                 }
                 catch
@@ -1146,7 +1146,7 @@ namespace AnalisisTiro.AddOn
             m_bProcesando = true;
             m_bmp = frame;
             bool bMostrarFondo = true;
-            BitmapData iBmPrt = null;
+            BitmapData iBmpFondo = null;
             BitmapData iBmp = null;
             Bitmap bmpFondoLaser = null;
             if (m_bmpOldFondo == null)
@@ -1168,10 +1168,10 @@ namespace AnalisisTiro.AddOn
                 m_bmp = m_bmpOldFondo;
                 bmpFondoLaser = (Bitmap)(m_bmpOldFondo.Clone());
                 m_szBitmap = new Size(640, 480);
-                iBmPrt = m_bmpFondo.LockBits(new Rectangle(0, 0, m_szBitmap.Width, m_szBitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
+                iBmpFondo = m_bmpFondo.LockBits(new Rectangle(0, 0, m_szBitmap.Width, m_szBitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
                 iBmp = m_bmp.LockBits(new Rectangle(0, 0, m_szBitmap.Width, m_szBitmap.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
                 Marshal.Copy(iBmp.Scan0, m_iBmp, 0, m_szBitmap.Width * m_szBitmap.Height);
-                Marshal.Copy(iBmPrt.Scan0, m_iFondo, 0, m_szBitmap.Width * m_szBitmap.Height);
+                Marshal.Copy(iBmpFondo.Scan0, m_iFondo, 0, m_szBitmap.Width * m_szBitmap.Height);
 
                 ProcesaImagenLaser();
                 if ((m_pImpactoLaser != null) && (m_pImpactoLaser.Valoracion))
@@ -1185,8 +1185,8 @@ namespace AnalisisTiro.AddOn
                 ProcesaImagenTiro();
 
                 Marshal.Copy(m_iBmp, 0, iBmp.Scan0, m_szBitmap.Width * m_szBitmap.Height);
-                m_bmpFondo.UnlockBits(iBmPrt);
-                iBmPrt = null;
+                m_bmpFondo.UnlockBits(iBmpFondo);
+                iBmpFondo = null;
                 m_bmp.UnlockBits(iBmp);
                 iBmp = null;
                 m_bmpOldFondo = m_bmpFondo;
@@ -1271,10 +1271,10 @@ namespace AnalisisTiro.AddOn
                 {
                     if (m_bmpFondo != null)
                     {
-                        if (iBmPrt != null)
+                        if (iBmpFondo != null)
                         {
-                            m_bmpFondo.UnlockBits(iBmPrt);
-                            iBmPrt = null;
+                            m_bmpFondo.UnlockBits(iBmpFondo);
+                            iBmpFondo = null;
                         }
                         m_bmpFondo.Dispose();
                     }
