@@ -1532,7 +1532,7 @@ namespace AnalisisTiro.AddOn
             m_nDisparoActual = (int)UDDisparo.Value - 1;
             m_nPosicionActual = 0;
             HSPosicion.Value = 0;
-            Temporizador.Interval = Convert.ToInt32(100 * (6 - TBVelocidad.Value));
+            Temporizador.Interval = 100 * (6 - TBVelocidad.Value);
             Graphics g = Graphics.FromImage(Camara.Image);
             g.DrawImage(m_bmpFirstFrame, 0, 0);
             Camara.Invalidate();

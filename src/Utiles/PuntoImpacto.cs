@@ -68,9 +68,9 @@ namespace AnalisisTiro.AddOn.Utiles
         // gives pix 6, so an R sum of 600 gives 100.
         double pix = (m_nLinea + 1) * (1 + (m_nX1 - m_nX0));
         int[] C = new int[3];
-        C[0] = (int)((double)m_nR / pix);
-        C[1] = (int)((double)m_nG / pix);
-        C[2] = (int)((double)m_nB / pix);
+        C[0] = (int)(m_nR / pix);
+        C[1] = (int)(m_nG / pix);
+        C[2] = (int)(m_nB / pix);
         return C;
       }
     }
@@ -85,7 +85,7 @@ namespace AnalisisTiro.AddOn.Utiles
         double pix = (m_nLinea + 1) * (1 + (m_nX1 - m_nX0));
         // Takes the largest channel sum, then divides by the box area, so it is not the largest of
         // the ColorMedio values taken separately.
-        return (int)((double)(System.Math.Max(m_nB, System.Math.Max(m_nR, m_nG)) / pix));
+        return (int)(System.Math.Max(m_nB, System.Math.Max(m_nR, m_nG)) / pix);
       }
     }
 
