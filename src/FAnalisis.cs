@@ -965,11 +965,11 @@ namespace AnalisisTiro.AddOn
             }
             if (UdNDisparos.Value == 0)
             {
-                ToolTip m_Tip = new ToolTip();
-                m_Tip.IsBalloon = true;
-                m_Tip.ToolTipIcon = ToolTipIcon.Error;
-                m_Tip.ToolTipTitle = RecursosUI.TTL_SELDISPAROS;
-                m_Tip.Show(RecursosUI.MSG_DEFDISPAROS, UdNDisparos, 10, -60, 5000);
+                ToolTip oTip = new ToolTip();
+                oTip.IsBalloon = true;
+                oTip.ToolTipIcon = ToolTipIcon.Error;
+                oTip.ToolTipTitle = RecursosUI.TTL_SELDISPAROS;
+                oTip.Show(RecursosUI.MSG_DEFDISPAROS, UdNDisparos, 10, -60, 5000);
                 return;
             }
 
