@@ -17,7 +17,7 @@ namespace AnalisisTiro.AddOn.Utiles
     protected bool m_bSalida;
 
     protected List<NeuronaBase> m_lEntradas;
-    protected PropertyInfo m_piPprop;
+    protected PropertyInfo m_piProp;
 
     internal NeuronaBase() { }
 
@@ -27,7 +27,7 @@ namespace AnalisisTiro.AddOn.Utiles
       for (int i = 0; i < entradas; i++) m_nPesos[i] = 0.0;
       m_nUmbral = umbral;
       // If prop names no public property, this is null and Entrada then fails.
-      m_piPprop = typeof(PuntoImpacto).GetProperty(prop);
+      m_piProp = typeof(PuntoImpacto).GetProperty(prop);
     }
 
     internal NeuronaBase(List<NeuronaBase> entradas, double umbral)
@@ -46,7 +46,7 @@ namespace AnalisisTiro.AddOn.Utiles
 
     internal string Propiedad
     {
-      get { return m_piPprop.Name; }
+      get { return m_piProp.Name; }
     }
 
     internal bool Salida
@@ -128,7 +128,7 @@ namespace AnalisisTiro.AddOn.Utiles
 
     internal override void Entrada(PuntoImpacto entrada)
     {
-      double dif = Convert.ToDouble(m_piPprop.GetValue(entrada, null));
+      double dif = Convert.ToDouble(m_piProp.GetValue(entrada, null));
       m_bSalida = dif >= m_nMin && dif < m_nMax;
     }
   }
@@ -151,7 +151,7 @@ namespace AnalisisTiro.AddOn.Utiles
 
     internal override void Entrada(PuntoImpacto entrada)
     {
-      double objeto = Convert.ToDouble(m_piPprop.GetValue(entrada, null));
+      double objeto = Convert.ToDouble(m_piProp.GetValue(entrada, null));
       m_bSalida = objeto < m_nTrigger;
     }
   }
@@ -179,7 +179,7 @@ namespace AnalisisTiro.AddOn.Utiles
 
     internal override void Entrada(PuntoImpacto entrada)
     {
-      double objeto = Convert.ToDouble(m_piPprop.GetValue(entrada, null));
+      double objeto = Convert.ToDouble(m_piProp.GetValue(entrada, null));
       m_bSalida = objeto >= m_nTrigger;
     }
   }
